@@ -5,7 +5,7 @@ public class FichaPrisaoScript : MonoBehaviour {
 	public GameObject connection;
 	public Light myLight;
 	public bool running = true;
-	public ICallable collisionCall;
+	public System.Delegate collisionCall;
 	public int myID;
 	
 	private GameObject _thePlayer;
@@ -31,7 +31,7 @@ public class FichaPrisaoScript : MonoBehaviour {
 				if(_distance < 8 && !_onCollision)
 				{
 					if(collisionCall != null)
-						collisionCall.Call(new object[] { myID });
+						collisionCall.DynamicInvoke(new object[] { myID });
 					_onCollision = true;
 				} 
 			}

@@ -13,7 +13,7 @@ public class URLLoader
 {
 	public string url = string.Empty;
 	
-	public ICallable response;
+	public System.Delegate response;
 	public string responseParam;
 	
  	[NonSerialized]
@@ -34,7 +34,7 @@ public class URLLoader
  	[NonSerialized]
 	XMLParser _parser;
 	
-	public URLLoader(string url, ICallable response) {
+	public URLLoader(string url, System.Delegate response) {
 		this.url = url;
 		this.response = response;
 		_parser = new XMLParser();
@@ -153,9 +153,9 @@ public class URLLoader
 
 				// When responseParam is set, it is the callback's only argument.
 				if (responseParam != null)
-					response.Call(new object[] { responseParam });
+					response.DynamicInvoke(new object[] { responseParam });
 				else
-					response.Call(new object[0]);
+					response.DynamicInvoke(new object[0]);
 			}
 	}
 	
