@@ -279,6 +279,7 @@ namespace UnityEngine
 					else if (c is GUITexture x && x.enabled) parts.Add("guitexture " + x.ScreenRect() + " " + Texture.Source(x.texture));
 					else if (c is Renderer r) parts.Add("renderer " + (r.enabled ? "on " : "off ") + Texture.Source(r.material.mainTexture));
 					else if (c is Light l && l.enabled) parts.Add(string.Format(CultureInfo.InvariantCulture, "light {0} {1:0.##}", l.color, l.intensity));
+					else if (c is Camera cam) parts.Add("camera " + (cam.enabled ? "on" : "off"));
 					else if (c is AudioSource a && a.isPlaying) parts.Add("playing " + a.clip.source + (a.mute ? " (muted)" : string.Empty));
 				}
 				if (parts.Count > 0) s.Append("  ").Append(o.name).Append(' ').Append(o.transform.position).Append(": ").Append(string.Join("; ", parts)).Append('\n');
