@@ -107,6 +107,7 @@ public static class Scenes
 		var gui = Obj("GUI", 0, 0, 0);
 		var inicio = Gui("TelaInicial", gui, 0, 0, Screen.width, Screen.height);
 		var esquecido = Gui("Esquecido", gui, 0, 0, Screen.width, Screen.height);
+		esquecido.gameObject.SetActive(false);
 		var sobre = Gui("Sobre", gui, Screen.width - 160, 100, 160, 200);
 		var about = Add<AboutLayerScript>(gui, a => a.background = sobre.gameObject);
 		var splash = Add<ContentSplashScript>(gui, s => { s.startScreen = inicio.gameObject; s.forgotten = esquecido.gameObject; s.aboutLayer = about; });

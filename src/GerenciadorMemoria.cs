@@ -29,7 +29,7 @@ public class GerenciadorMemoria : MonoBehaviour
     {
         if (canShow)
         {
-            // numMemo is refreshed only here, once per frame, and adicionaMemoria reads it.
+            // numMemo is refreshed only here, once per frame.
             numMemo = _memorias.length;
             GameObject inv = GameObject.Find("Inventario");
             if (Input.GetMouseButtonDown(0) == true)
@@ -70,6 +70,8 @@ public class GerenciadorMemoria : MonoBehaviour
         {
             ((playerAparencia)GetComponent(typeof(playerAparencia))).hasChange = true;
             _memorias.Push(memoria);
+            GameObject tv = GameObject.Find("TV");
+            if (tv != null) ((TVScript)tv.GetComponent(typeof(TVScript))).addMemory(memoria);
             // For "encontro", indiceCor goes from -1 to 4, then up by one to at most 7.
             // indiceIntensidade rises to at most 3, and intensityLuz rises by 2 while below 8,
             // with rangeLuz +0.2. For example, intensityLuz goes 0, 2, 4, 6, 8, then stops.
@@ -130,9 +132,8 @@ public class GerenciadorMemoria : MonoBehaviour
                 }
             }
         }
-        // The check uses numMemo from the last Update, not the length after this Push. Shift drops
-        // the oldest post.
-        if (numMemo > maximoMemorias)
+        // Shift drops the oldest post once the collection passes maximoMemorias.
+        if (_memorias.length > maximoMemorias)
         {
             object remove = _memorias.Shift();
         }

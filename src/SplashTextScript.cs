@@ -445,10 +445,9 @@ public class SplashTextScript : MonoBehaviour
 		{
 			_downloading = true;
 
-   // Queue entries are "id-date" built in onLoaderReturn. Splitting on '-' puts the id in [0] and
-   // only the text before the first '-' of the date in [1]. A date such as "2014-01-05" gives
-   // "2014", so comparing it against the full stored date would not match.
-   string[] postInfo = _toDownload[0].ToString().Split('-');
+   // Queue entries are "id-date" built in onLoaderReturn. Splitting at the first '-' puts the id
+   // in [0] and the whole date, such as "2014-01-05", in [1].
+   string[] postInfo = _toDownload[0].ToString().Split(new char[] { '-' }, 2);
    // Comparing against date.dat skips posts whose stored date matches the list entry. date.dat is
    // written only after every file below has been fetched, so a run stopped mid-download fetches
    // that post again next time.

@@ -160,7 +160,8 @@ public class TVScript : MonoBehaviour
 	
 	/// <summary>
 	/// Inserts the post right after the current one so it plays next. With _current 2, entries 3 to
-	/// _total-1 each move up one slot. _total stops growing at maximum.
+	/// _total-1 each move up one slot. _total stops growing at maximum, and a full list drops its
+	/// last entry; after the last slot, the next is slot 0.
 	/// </summary>
 	public virtual void  addMemory (WPPost post) 
 	{
@@ -170,10 +171,11 @@ public class TVScript : MonoBehaviour
 		}
 		else 
 		{
-			for (int i = _total-1; i > _current; i--) 
+			int next = (_current + 1) % maximum;
+			for (int i = Mathf.Min(_total, maximum - 1) - 1; i >= next; i--) 
 				_data[i+1] = _data[i];
 			
-			_data[_current +1] = post;
+			_data[next] = post;
 		}
 		
 		if (_total < maximum)

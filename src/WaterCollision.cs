@@ -11,7 +11,7 @@ public class WaterCollision : MonoBehaviour {
 	/// </summary>
 	public IEnumerator OnTriggerEnter(Collider other){
 		
-		thePlayer.GetComponent<CharacterMotor>().canControl = false;
+		other.GetComponent<CharacterMotor>().canControl = false;
 		
 		guiholder.GetComponent<ContentSplashScript>().forgetMe();
 		

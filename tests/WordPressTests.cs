@@ -62,7 +62,7 @@ public class WordPressTests
 		File.Delete(Path.Combine(World.Posts, "5", "audioa.ogg"));
 		Engine.Frames(1);
 		var post = (WPPost)wp.getPosts("praça", "luz")[0];
-		Assert.Equal(string.Empty, post.audioActive);
+		Assert.Equal("audioa.ogg", post.audioActive);
 		Assert.StartsWith("file://", post.picture);
 		Assert.Equal(World.Url + "textpicture/?post=5", post.text);
 		Assert.Equal(0, wp.getPosts("lua", "luz").length);

@@ -31,8 +31,8 @@ public static class World
 		Application.persistentDataPath = Cache;
 	}
 
-	/// <summary>Writes a post the way the game caches it; files named in media are copied in
-	/// (.ogg: one second of sound, two.ogg two seconds; .png: a blank picture).</summary>
+	/// <summary>Writes a post the way the game caches it; files named in media ("audio.ogg", or
+	/// "audio.ogg:two.ogg" for two seconds of sound) are copied in and named in their .dat file.</summary>
 	public static void Post(string folder, int id, string place, string hotspot, string state = "encontro", string date = "2014-01-05", params string[] media)
 	{
 		var dir = Directory.CreateDirectory(Path.Combine(folder, id.ToString())).FullName;
@@ -49,12 +49,14 @@ public static class World
 			var name = m.Split(':')[0];
 			var source = m.Contains(':') ? m.Split(':')[1] : name.EndsWith(".ogg") ? "one.ogg" : "blank.png";
 			File.Copy(Path.Combine(Media, source), Path.Combine(dir, name));
+			File.WriteAllText(Path.Combine(dir, Path.GetFileNameWithoutExtension(name) + ".dat"), name + "\n");
 		}
 	}
 
 	/// <summary>Level 1 with this game serving and its player spawned, after WordPress is ready.</summary>
 	public static GameObject Enter()
 	{
+		if (Directory.GetDirectories(Posts).Length == 0) Post(Posts, 1, "ponte", "nenhum");
 		Scenes.Register(Url);
 		Application.LoadLevel(0);
 		Engine.Frames(1);
@@ -79,6 +81,13 @@ public static class World
 	{
 		player.GetComponent<CharacterController>().Move(target - player.transform.position);
 	}
+
+	/// <summary>What `show` prints of the first active object of that name, or null.</summary>
+	public static string Seen(string name) =>
+		Engine.Show().Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith(name + " ("));
+
+	/// <summary>The texture source `show` prints for the object's renderer.</summary>
+	public static string Texture(string name) => System.Text.RegularExpressions.Regex.Match(Seen(name) ?? "", "renderer \\w+ (\\S+)").Groups[1].Value;
 
 	public static GerenciadorMemoria Memories(GameObject player) => player.GetComponent<GerenciadorMemoria>();
 

@@ -147,6 +147,7 @@ namespace UnityEngine
 	{
 		public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
+		public static int Min(int a, int b) => Math.Min(a, b);
 	}
 
 	public static class Random
