@@ -87,7 +87,7 @@ public static class World
 		Engine.Show().Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith(name + " ("));
 
 	/// <summary>The texture source `show` prints for the object's renderer.</summary>
-	public static string Texture(string name) => System.Text.RegularExpressions.Regex.Match(Seen(name) ?? "", "renderer \\w+ (\\S+)").Groups[1].Value;
+	public static string Texture(string name) => System.Text.RegularExpressions.Regex.Match(Seen(name) ?? "", "renderer \\w+ ([^;\\s]+)").Groups[1].Value;
 
 	public static GerenciadorMemoria Memories(GameObject player) => player.GetComponent<GerenciadorMemoria>();
 
