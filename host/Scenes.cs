@@ -128,7 +128,7 @@ public static class Scenes
 		Add<AudioSource>(luz);
 		Add<LightHotspotScript>(luz, h =>
 		{
-			h.WPConnect = wp; h.connection = conexao; h.ponto = "praça"; h.hotspot = "luz";
+			h.WPConnect = wp; h.connection = conexao; h.ponto = "praça"; h.hotspot = "luz"; h.trilha = true;
 			h.materialRed = Blank("vermelho"); h.materialWhite = Blank("branco"); h.materialBlue = Blank("azul");
 			h.haloRed = Add<Behaviour>(Obj("haloVermelho", 40, 0, 0, luz));
 			h.haloBlue = Add<Behaviour>(Obj("haloAzul", 40, 0, 0, luz));

@@ -12,7 +12,6 @@ public class HotspotTests
 		World.Reset();
 		World.Post(World.Posts, 3, "praça", "luz", "encontro", "2014-01-05", "audio.ogg", "audioa.ogg:two.ogg");
 		var player = World.Play();
-		World.Get<LightHotspotScript>("LuzPraca").trilha = true;
 		Assert.Equal("LuzPraca (40.0, 0.0, 0.0): renderer on vermelho; playing " + File(3, "audio.ogg"), World.Seen("LuzPraca"));
 		Engine.Frames(1);
 		Assert.False(player.GetComponent<AudioSource>().mute);
