@@ -23,7 +23,6 @@ namespace UnityEngine
 		internal string source;
 		internal float length_;
 		internal bool ready;
-		public float length => length_;
 		public bool isReadyToPlay => ready;
 	}
 
@@ -114,7 +113,6 @@ namespace UnityEngine
 	/// OnTriggerEnter to both objects.</summary>
 	public class CharacterController : Collider
 	{
-		public bool isGrounded => true;
 		public void Move(Vector3 motion)
 		{
 			if (!enabled) return;

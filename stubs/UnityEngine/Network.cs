@@ -23,7 +23,6 @@ namespace UnityEngine
 
 	public class HostData
 	{
-		public string gameType, gameName, comment;
 		public string[] ip;
 		public int port;
 	}
@@ -307,7 +306,7 @@ namespace UnityEngine
 				for (string line; (line = reader.ReadLine()) != null && line != "END";)
 				{
 					var f = line.Split('\t');
-					list.Add(new HostData { ip = new[] { f[0] }, port = int.Parse(f[1]), gameType = gameTypeName, gameName = f[2], comment = f[3] });
+					list.Add(new HostData { ip = new[] { f[0] }, port = int.Parse(f[1]) });
 				}
 				hosts = list.ToArray();
 				return MasterServerEvent.HostListReceived;

@@ -70,7 +70,6 @@ namespace UnityEngine
 
 		internal bool prefab = Engine.prefabMode;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -116,7 +115,6 @@ namespace UnityEngine
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;
 		public override string name { get => go.name; set => go.name = value; }
-		public string tag { get => go.tag; set => go.tag = value; }
 		public bool active { get => go.active; set => go.active = value; }
 		public Renderer renderer => go.renderer;
 		public AudioSource audio => go.audio;
@@ -179,7 +177,6 @@ namespace UnityEngine
 			get => parent_ == null ? localRot : parent_.rotation * localRot;
 			set => localRot = (parent_ == null ? value : Quaternion.Inverse(parent_.rotation) * value).Normalized();
 		}
-		public Vector3 localPosition { get => localPos; set => localPos = value; }
 		public Quaternion localRotation { get => localRot; set => localRot = value.Normalized(); }
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
@@ -207,7 +204,6 @@ namespace UnityEngine
 			Vector3 d = worldPosition - position;
 			if (d.magnitude > 1e-5f) rotation = Quaternion.LookRotation(d, worldUp);
 		}
-		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 		public void Translate(Vector3 translation) => position += rotation * translation;
 		public void Rotate(float xAngle, float yAngle, float zAngle) => localRotation = localRot * Quaternion.Euler(xAngle, yAngle, zAngle);
 		public void Rotate(Vector3 eulerAngles) => Rotate(eulerAngles.x, eulerAngles.y, eulerAngles.z);
