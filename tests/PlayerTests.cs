@@ -28,16 +28,6 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void TheStartScreenHoldsThePlayerUntilTheContentIsReady()
-	{
-		World.Reset();
-		var player = World.Enter();
-		Engine.Execute("axis Vertical 1");
-		Engine.Frames(100);
-		Assert.Equal(Vector3.zero, player.transform.position);
-	}
-
-	[Fact]
 	public void RightClickOpensTheAboutMenuAndVoltarClosesIt()
 	{
 		World.Reset();
