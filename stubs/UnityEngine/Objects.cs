@@ -23,7 +23,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object o) { if (!ReferenceEquals(o, null)) Engine.toDestroy.Add(o); }
 		public static void DontDestroyOnLoad(Object o) { (o as GameObject ?? (o as Component)?.gameObject).keep = true; }
-		public static Object Instantiate(Object original) => Instantiate(original, ((original as GameObject) ?? ((Component)original).gameObject).transform.position, ((original as GameObject) ?? ((Component)original).gameObject).transform.rotation);
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
