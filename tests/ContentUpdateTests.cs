@@ -1,6 +1,4 @@
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -36,15 +34,10 @@ public class ContentUpdateTests
 		var site = Path.Combine(World.Data, "..", "site");
 		World.Post(site, 4, "praça", "luz", "encontro", "2014-01-05", "audio.ogg", "picture.png", "text.png", "iconm.png");
 		World.Post(site, 5, "ponte", "trânsito", "neutro", "2014-02-01", "picture.png", "text.png", "iconm.png");
-		var listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		var server = new ContentServer(site, port);
-		server.Start();
+		var url = World.Site(site, out var server);
 		try
 		{
-			var text = Update("http://127.0.0.1:" + port + "/");
+			var text = Update(url);
 			Assert.Contains("verificando conexao com a Internet... OK!", text);
 			Assert.Contains("conferindo 2 posts", text);
 			Assert.Contains("conteudo pronto: abrindo o ambiente", text);
@@ -57,7 +50,7 @@ public class ContentUpdateTests
 			File.Delete(Cached(4, "audio.ogg"));
 			File.Delete(Cached(5, "picture.png"));
 			File.WriteAllText(Path.Combine(site, "5", "date.dat"), "2014-03-01\n");
-			Update("http://127.0.0.1:" + port + "/");
+			Update(url);
 			Assert.False(File.Exists(Cached(4, "audio.ogg")));
 			Assert.True(File.Exists(Cached(5, "picture.png")));
 			Assert.Equal("2014-03-01", File.ReadAllText(Cached(5, "date.dat")).Trim());

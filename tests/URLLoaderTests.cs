@@ -1,7 +1,5 @@
 using System.Collections;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Xunit;
 
 /// <summary>Job 22: URL loading and the reply kinds.</summary>
@@ -21,12 +19,7 @@ public class URLLoaderTests
 		World.Reset();
 		var site = Path.Combine(World.Data, "site");
 		World.Post(site, 4, "praça", "luz", "encontro", "2014-01-05", "text.png");
-		var listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
-		listener.Stop();
-		var server = new ContentServer(site, new System.Uri(url).Port);
-		server.Start();
+		var url = World.Site(site, out var server);
 		try
 		{
 			var replies = new System.Collections.Generic.List<string>();

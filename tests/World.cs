@@ -53,6 +53,18 @@ public static class World
 		}
 	}
 
+	/// <summary>Starts the content server stand-in on a free loopback port for the folder; gives its url.</summary>
+	public static string Site(string folder, out ContentServer server)
+	{
+		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		server = new ContentServer(folder, port);
+		server.Start();
+		return "http://127.0.0.1:" + port + "/";
+	}
+
 	/// <summary>Level 1 with this game serving and its player spawned, after WordPress is ready.</summary>
 	public static GameObject Enter()
 	{
