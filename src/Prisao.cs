@@ -95,36 +95,31 @@ public class Prisao : MonoBehaviour
 			_loaded = true;
 			StartCoroutine_Auto(loadData());
 		}
-		// Only the "loading" state is handled here, and each clip is handled once, when its data
-		// is ready. The clip is set to loop either way, but it only starts if the room is running
-		// at that moment. A clip that becomes ready while the room is stopped is marked "playing"
-		// without sound.
-		if ((string) _audioState[0] == @"loading" && !audio1.audio.isPlaying && audio1.audio.clip.isReadyToPlay)
+		// Only the "loading" state is handled here, and each clip is handled once, on the first
+		// frame its data is ready while the room is running: it is looped, started and marked
+		// "playing". A clip that becomes ready while the room is stopped waits in "loading".
+		if (_running && (string) _audioState[0] == @"loading" && !audio1.audio.isPlaying && audio1.audio.clip.isReadyToPlay)
 		{
 			audio1.audio.loop = true;
-			if (_running)
-				audio1.audio.Play();
+			audio1.audio.Play();
 			_audioState[0] = @"playing";
 		}
-		if ((string) _audioState[1] == @"loading" && !audio2.audio.isPlaying && audio2.audio.clip.isReadyToPlay)
+		if (_running && (string) _audioState[1] == @"loading" && !audio2.audio.isPlaying && audio2.audio.clip.isReadyToPlay)
 		{
 			audio2.audio.loop = true;
-			if (_running)
-				audio2.audio.Play();
+			audio2.audio.Play();
 			_audioState[1] = @"playing";
 		}
-		if ((string) _audioState[2] == @"loading" && !audio3.audio.isPlaying && audio3.audio.clip.isReadyToPlay)
+		if (_running && (string) _audioState[2] == @"loading" && !audio3.audio.isPlaying && audio3.audio.clip.isReadyToPlay)
 		{
 			audio3.audio.loop = true;
-			if (_running)
-				audio3.audio.Play();
+			audio3.audio.Play();
 			_audioState[2] = @"playing";
 		}
-		if ((string) _audioState[3] == @"loading" && !audio4.audio.isPlaying && audio4.audio.clip.isReadyToPlay)
+		if (_running && (string) _audioState[3] == @"loading" && !audio4.audio.isPlaying && audio4.audio.clip.isReadyToPlay)
 		{
 			audio4.audio.loop = true;
-			if (_running)
-				audio4.audio.Play();
+			audio4.audio.Play();
 			_audioState[3] = @"playing";
 		}
 		// Each video slot waits in "videoloading" until its MovieTexture can play. It is then
@@ -714,8 +709,8 @@ public class Prisao : MonoBehaviour
 		((FichaPrisaoScript) ficha7.GetComponent(typeof(FichaPrisaoScript))).running = ficha7.renderer.enabled;
 	}
 	/// <summary>
-	/// The flag is cleared so audio that becomes ready later stays silent. Clips that are already
-	/// playing are not stopped.
+	/// The flag is cleared so audio that is still loading waits until the room runs again. Clips
+	/// that are already playing are not stopped.
 	/// </summary>
 	public virtual void stopRunning()
 	{

@@ -25,6 +25,7 @@ public class PlaceTests
 		Assert.Contains("renderer on", World.Seen("Balde"));
 		Assert.Contains("renderer off", World.Seen("Chave"));
 		Assert.Contains("light RGBA(0.000, 0.000, 1.000, 1.000)", World.Seen("ficha1"));
+		Assert.Contains("playing " + File(30, "audio.ogg"), World.Seen("audio1"));
 
 		World.WalkTo(player, new Vector3(74, 0, 74));
 		Engine.Frames(1);
