@@ -168,7 +168,7 @@ public static class Scenes
 
 		var chuva = Visible("ChuvaHaikais", -40, 0, 40);
 		chuva.renderer.size = new Vector3(10, 1, 10);
-		Add<ChuvaHaikai>(chuva, c => { c.wordpress = wp; c.gotaChuva = gota; c.conexao = conexaoObj; c.tempoVida = 10; });
+		Add<ChuvaHaikai>(chuva, c => { c.wordpress = wp; c.gotaChuva = gota; c.conexao = conexaoObj; c.tempoVida = 30; });
 
 		var carros = Obj("Carros", -40, 0, -40);
 		Add<Carros>(carros, c =>

@@ -51,9 +51,10 @@ public class PlaceTests
 		float y = drop.transform.position.y;
 		Engine.Frames(50);
 		Assert.Equal(y - 5, drop.transform.position.y, 2);
-		World.WalkTo(player, drop.transform.position);
-		Engine.Frames(1);
-		Assert.Equal(new[] { 40 }, World.Ids(World.Memories(player)));
+		World.WalkTo(player, new Vector3(drop.transform.position.x, 0, drop.transform.position.z));
+		var memories = World.Memories(player);
+		for (int i = 0; i < 1500 && memories.getMemoLength() == 0; i++) Engine.Frames(1);
+		Assert.Equal(new[] { 40 }, World.Ids(memories));
 		Assert.Contains("playing " + File(40, "audio.ogg"), World.Seen("GotaChuva(Clone)"));
 		Engine.Frames(60);
 		Assert.True(drop == null);
