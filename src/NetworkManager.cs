@@ -79,7 +79,7 @@ public class NetworkManager : MonoBehaviour
 				{
 					continue;
 				}
-				var minDistance = 5;
+				var minDistance = 5f;
 				var closer = -1;
 				foreach(int j in pIDs)
 				{
@@ -101,7 +101,7 @@ public class NetworkManager : MonoBehaviour
 						continue;
 					}
 					closer = j;
-					minDistance = (System.Int32)cDist;
+					minDistance = cDist;
 				}
 				if ((closer >= 0) && ((!pTransferindo[i]) && (!pTransferindo[closer])))
 				{
@@ -135,8 +135,9 @@ public class NetworkManager : MonoBehaviour
 	{
 		var id = new int();
 		id = (System.Int32)UnityBuiltins.parseInt(player.ToString());
+		if (!indiceValido(id)) return;
 		UnityEngine.Object.Destroy(players[id]);
-		pIDs.Remove(id);
+		if (pIDs.Remove(id)) playerCount--;
 		networkView.RPC("quitted", RPCMode.OthersBuffered, player, id);
 	}
 	[RPC]
@@ -150,9 +151,10 @@ public class NetworkManager : MonoBehaviour
 	{
 		Debug.Log("player connected");
 		newPlayerId = (System.Int32)UnityBuiltins.parseInt(player.ToString());
-		pIDs.Add(newPlayerId);
-		if (playerCount < 32)
+		if (playerCount < 32 && indiceValido(newPlayerId))
 		{
+			pIDs.Add(newPlayerId);
+			playerCount++;
 			players[newPlayerId] = (GameObject)(Network.Instantiate(personagemPrefab, spawnPoint.position, Quaternion.Euler(0, 90, 0), 0) as GameObject);
 			pID[newPlayerId] = player;
 			pParado[newPlayerId] = false;

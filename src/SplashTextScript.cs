@@ -224,9 +224,8 @@ public class SplashTextScript : MonoBehaviour
   
   
   string[] places = placeList.Split(',');
-  // The place buckets are created only when placeList has at least two comma-separated names. A
-  // single name leaves _places empty, so addPlace stores nothing.
-  if(places.Length > 1)
+  // One place bucket for each comma-separated name; a single name gives one bucket.
+  if(places.Length > 0)
   {
 			for(int j=0;j<places.Length;j++)
 				_places[places[j].ToString().Trim()] = new Array();
@@ -357,6 +356,12 @@ public class SplashTextScript : MonoBehaviour
 			else
 				checkForDownloads();
 		}
+		else
+		{
+			// A failed list request ends paging; what was listed so far is still downloaded.
+			showERROR();
+			checkForDownloads();
+		}
 	}
 
 	public void checkForDownloads()
@@ -450,9 +455,10 @@ public class SplashTextScript : MonoBehaviour
    string[] postInfo = _toDownload[0].ToString().Split(new char[] { '-' }, 2);
    // Comparing against date.dat skips posts whose stored date matches the list entry. date.dat is
    // written only after every file below has been fetched, so a run stopped mid-download fetches
-   // that post again next time.
+   // that post again next time, as does a run where one of its fetches failed.
    string pFolder = _wpfolder+"posts/"+postInfo[0]+"/";
    bool downloadMe = true;
+   bool downloadOK = true;
 
    if(System.IO.File.Exists(pFolder+"date.dat"))
  {
@@ -470,6 +476,7 @@ public class SplashTextScript : MonoBehaviour
 				downloader = new WWW(url+"textpicture/?post="+postInfo[0]);
 
 				yield return downloader;
+				downloadOK &= String.IsNullOrEmpty(downloader.error);
 
 				if (String.IsNullOrEmpty(downloader.error)) 
 				{
@@ -492,6 +499,7 @@ public class SplashTextScript : MonoBehaviour
 					downloader = new WWW(filecontent);
 
 					yield return downloader;
+					downloadOK &= String.IsNullOrEmpty(downloader.error);
 
 					if (String.IsNullOrEmpty(downloader.error)) 
 					{
@@ -513,6 +521,7 @@ public class SplashTextScript : MonoBehaviour
 					downloader = new WWW(filecontent);
 
 					yield return downloader;
+					downloadOK &= String.IsNullOrEmpty(downloader.error);
 
 					if (String.IsNullOrEmpty(downloader.error)) 
 					{
@@ -534,6 +543,7 @@ public class SplashTextScript : MonoBehaviour
 					downloader = new WWW(filecontent);
 
 					yield return downloader;
+					downloadOK &= String.IsNullOrEmpty(downloader.error);
 
 					if (String.IsNullOrEmpty(downloader.error)) 
 					{
@@ -555,6 +565,7 @@ public class SplashTextScript : MonoBehaviour
 					downloader = new WWW(filecontent);
 
 					yield return downloader;
+					downloadOK &= String.IsNullOrEmpty(downloader.error);
 
 					if (String.IsNullOrEmpty(downloader.error)) 
 					{
@@ -576,6 +587,7 @@ public class SplashTextScript : MonoBehaviour
 					downloader = new WWW(filecontent);
 
 					yield return downloader;
+					downloadOK &= String.IsNullOrEmpty(downloader.error);
 
 					if (String.IsNullOrEmpty(downloader.error)) 
 					{
@@ -597,6 +609,7 @@ public class SplashTextScript : MonoBehaviour
 					downloader = new WWW(filecontent);
 
 					yield return downloader;
+					downloadOK &= String.IsNullOrEmpty(downloader.error);
 
 					if (String.IsNullOrEmpty(downloader.error)) 
 					{
@@ -618,6 +631,7 @@ public class SplashTextScript : MonoBehaviour
 					downloader = new WWW(filecontent);
 
 					yield return downloader;
+					downloadOK &= String.IsNullOrEmpty(downloader.error);
 
 					if (String.IsNullOrEmpty(downloader.error)) 
 					{
@@ -639,6 +653,7 @@ public class SplashTextScript : MonoBehaviour
 					downloader = new WWW(filecontent);
 
 					yield return downloader;
+					downloadOK &= String.IsNullOrEmpty(downloader.error);
 
 					if (String.IsNullOrEmpty(downloader.error)) 
 					{
@@ -660,6 +675,7 @@ public class SplashTextScript : MonoBehaviour
 					downloader = new WWW(filecontent);
 
 					yield return downloader;
+					downloadOK &= String.IsNullOrEmpty(downloader.error);
 
 					if (String.IsNullOrEmpty(downloader.error)) 
 					{
@@ -674,25 +690,29 @@ public class SplashTextScript : MonoBehaviour
 				if(System.IO.File.Exists(pFolder+"iconm.png"))
 					System.IO.File.Delete(pFolder+"iconm.png");
 
-				// Unlike the other media, there is no empty-URL check here.
 				filecontent = System.IO.File.ReadAllText(pFolder+"iconm.dat").Trim();
 
-				downloader = new WWW(filecontent);
-
-				yield return downloader;
-
-				if (String.IsNullOrEmpty(downloader.error)) 
+				if(filecontent != String.Empty)
 				{
-					fstream = System.IO.File.Create(pFolder+"iconm.png");
+					downloader = new WWW(filecontent);
 
-					fstream.Write(downloader.bytes,0,downloader.bytes.Length);
+					yield return downloader;
+					downloadOK &= String.IsNullOrEmpty(downloader.error);
 
-					fstream.Close();
+					if (String.IsNullOrEmpty(downloader.error)) 
+					{
+						fstream = System.IO.File.Create(pFolder+"iconm.png");
+
+						fstream.Write(downloader.bytes,0,downloader.bytes.Length);
+
+						fstream.Close();
+					}
 				}
 
-				// This marks the post as up to date. It is written last so that a partial download
-				// never records the new date.
-				saveTXTFile("date.dat",pFolder,postInfo[1].ToString());
+				// This marks the post as up to date. It is written last, and only when every fetch
+				// succeeded, so a partial or failed download never records the new date.
+				if(downloadOK)
+					saveTXTFile("date.dat",pFolder,postInfo[1].ToString());
 			}
 
 			// The entry is removed whether or not any download succeeded, so a failed fetch is not

@@ -28,9 +28,8 @@ public class WordPress : MonoBehaviour {
 			','
 		}));
 		int j = 0;
-		// A list with no comma yields one entry, so no place is registered then and addPlace drops
-		// every post.
-		if (places.length > 1)
+		// A list with no comma yields one entry, which is registered as the only place.
+		if (places.length > 0)
 		{
 			for (j = 0; j < places.length; j += 1)
 			{
@@ -159,12 +158,17 @@ public class WordPress : MonoBehaviour {
 		{
 			_loadingLocal = true;
 			string folder = _wpfolder + "posts/" + _localSaved[0] + "/";
-			// Only date.dat is checked; every other .dat file must also exist, and id.dat and
-			// atime.dat must parse as integers, or the read throws.
+			// Only date.dat is checked; a folder whose other .dat files are missing, or whose id.dat
+			// or atime.dat is not an integer, is skipped.
 			if (System.IO.Directory.Exists(folder) && System.IO.File.Exists(folder + "date.dat"))
 			{
-				WPPost post = new WPPost(int.Parse(System.IO.File.ReadAllText(folder + "id.dat").Trim()), System.IO.File.ReadAllText(folder + "date.dat").Trim(), url + "textpicture/?post=" + _localSaved[0], System.IO.File.ReadAllText(folder + "place.dat").Trim(), System.IO.File.ReadAllText(folder + "hotspot.dat").Trim(), System.IO.File.ReadAllText(folder + "state.dat").Trim(), System.IO.File.ReadAllText(folder + "picture.dat").Trim(), System.IO.File.ReadAllText(folder + "picturea.dat").Trim(), System.IO.File.ReadAllText(folder + "audio.dat").Trim(), System.IO.File.ReadAllText(folder + "audioa.dat").Trim(), System.IO.File.ReadAllText(folder + "video.dat").Trim(), System.IO.File.ReadAllText(folder + "videoa.dat").Trim(), url + "iconimage/?post=" + _localSaved[0], System.IO.File.ReadAllText(folder + "textm.dat").Trim(), System.IO.File.ReadAllText(folder + "picturem.dat").Trim(), System.IO.File.ReadAllText(folder + "audiom.dat").Trim(), System.IO.File.ReadAllText(folder + "videom.dat").Trim(), int.Parse(System.IO.File.ReadAllText(folder + "atime.dat").Trim()));
-				addPlace(post.place, post, false);
+				try
+				{
+					WPPost post = new WPPost(int.Parse(System.IO.File.ReadAllText(folder + "id.dat").Trim()), System.IO.File.ReadAllText(folder + "date.dat").Trim(), url + "textpicture/?post=" + _localSaved[0], System.IO.File.ReadAllText(folder + "place.dat").Trim(), System.IO.File.ReadAllText(folder + "hotspot.dat").Trim(), System.IO.File.ReadAllText(folder + "state.dat").Trim(), System.IO.File.ReadAllText(folder + "picture.dat").Trim(), System.IO.File.ReadAllText(folder + "picturea.dat").Trim(), System.IO.File.ReadAllText(folder + "audio.dat").Trim(), System.IO.File.ReadAllText(folder + "audioa.dat").Trim(), System.IO.File.ReadAllText(folder + "video.dat").Trim(), System.IO.File.ReadAllText(folder + "videoa.dat").Trim(), url + "iconimage/?post=" + _localSaved[0], System.IO.File.ReadAllText(folder + "textm.dat").Trim(), System.IO.File.ReadAllText(folder + "picturem.dat").Trim(), System.IO.File.ReadAllText(folder + "audiom.dat").Trim(), System.IO.File.ReadAllText(folder + "videom.dat").Trim(), int.Parse(System.IO.File.ReadAllText(folder + "atime.dat").Trim()));
+					addPlace(post.place, post, false);
+				}
+				catch (System.IO.IOException) {}
+				catch (FormatException) {}
 			}
 			_localSaved.Shift();
 			// Once the queue empties, ready is set at once, and the splash starts six seconds

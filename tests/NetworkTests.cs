@@ -75,6 +75,24 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void TheServerLetsIn32PlayersAtOnceAndNoIdPastItsArrays()
+	{
+		World.Reset();
+		World.Enter();
+		var manager = World.Get<NetworkManager>("NetworkManager(Clone)");
+		for (int id = 1; id <= 32; id++) manager.OnPlayerConnected(new NetworkPlayer(id));
+		Assert.NotNull(World.Seen("31"));
+		Assert.Null(World.Seen("32"));
+		manager.OnPlayerDisconnected(new NetworkPlayer(31));
+		manager.OnPlayerConnected(new NetworkPlayer(256));
+		manager.OnPlayerConnected(new NetworkPlayer(33));
+		Engine.Frames(1);
+		Assert.Null(World.Seen("31"));
+		Assert.NotNull(World.Seen("33"));
+		Engine.Reset();
+	}
+
+	[Fact]
 	public void TwoPlayersSeeEachOtherAndExchangeMemoriesStandingSideBySide()
 	{
 		World.Reset();

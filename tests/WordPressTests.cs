@@ -56,11 +56,15 @@ public class WordPressTests
 	}
 
 	[Fact]
-	public void GetPostsLeavesMissingFilesAndKnowsNoOtherPlace()
+	public void GetPostsLeavesMissingFilesSkipsABrokenFolderAndKnowsNoOtherPlace()
 	{
-		var wp = Load(5);
+		var wp = Load(5, 6);
+		wp.placeList = "praça";
 		File.Delete(Path.Combine(World.Posts, "5", "audioa.ogg"));
-		Engine.Frames(1);
+		File.WriteAllText(Path.Combine(World.Posts, "6", "atime.dat"), "soon\n");
+		Engine.Frames(2);
+		Assert.True(wp.ready);
+		Assert.Equal(1, wp.getPosts("praça", "luz").length);
 		var post = (WPPost)wp.getPosts("praça", "luz")[0];
 		Assert.Equal("audioa.ogg", post.audioActive);
 		Assert.StartsWith("file://", post.picture);
