@@ -59,7 +59,7 @@ public class ChuvaHaikai : UnityEngine.MonoBehaviour
 		int py = (int)(transform.position.y + 100);
 		int pz = (int)(transform.position.z + (UnityEngine.Random.value * (renderer.bounds.size.z - 2) - (renderer.bounds.size.z - 2) / 2));
 		UnityEngine.Quaternion rot = new UnityEngine.Quaternion();
-		rot.Set(0, 45, 0, 0);
+		rot = UnityEngine.Quaternion.Euler(0, 45, 0);
 		UnityEngine.GameObject gota = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gotaChuva, new UnityEngine.Vector3(px, py, pz), rot);
 		// Rounding a random value makes the first and last posts half as likely as the others;
 		// with one post the index is 0.

@@ -74,7 +74,8 @@ public class LightHotspotScript : UnityEngine.MonoBehaviour
 					audio.Play();
 					_loading = false;
 				}
-				if (connection.thePlayer != null)
+				// Without a matching post there is no trail entry and nothing to trigger.
+				if (connection.thePlayer != null && !Object.ReferenceEquals(_data, null))
 				{
 					_dist = UnityEngine.Vector3.Distance(transform.position, connection.thePlayer.transform.position);
 					// Inside distanciaTrilha the player's hashTrilhas entry for this post is set
@@ -199,11 +200,13 @@ public class LightHotspotScript : UnityEngine.MonoBehaviour
 		{
 			renderer.material.mainTexture = materialRed;
 			haloRed.enabled = true;
+			haloWhite.enabled = false;
 		}
 		else if (_data.state == "desencontro")
 		{
 			renderer.material.mainTexture = materialBlue;
 			haloBlue.enabled = true;
+			haloWhite.enabled = false;
 		}
 		else
 		{

@@ -184,7 +184,8 @@ public class MesaRestaurante : UnityEngine.MonoBehaviour
 	}
 	public virtual void tocaAtivo()
 	{
-		if (!_active)
+		// A table without "-clique" posts has nothing to play when a character is met.
+		if (!_active && _audioAtivo.length > 0)
 		{
 			_active = true;
 			_carregandoAudio = true;

@@ -97,7 +97,7 @@ public class MiudezaScript : MonoBehaviour
                 
                 // _tooClose blocks re-triggering while the player stays in range and resets only
                 // after the player leaves, so each approach triggers once.
-                if (connection.thePlayer != null)
+                if (connection.thePlayer != null && _data != null)
                 {
                     _dist = Vector3.Distance(imagem.transform.position, connection.thePlayer.transform.position);
                     if (_dist < distanciaDisparo)
@@ -327,6 +327,8 @@ public class MiudezaScript : MonoBehaviour
             if (_idleLoaded)
             {
                 imagem.renderer.material.mainTexture = (_idleContent as MovieTexture);
+                // Stopped so that Update starts it again, with its sound, once it is idle again.
+                (_idleContent as MovieTexture).Stop();
             }
             else
             {

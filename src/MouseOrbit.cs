@@ -48,7 +48,8 @@ public class MouseOrbit : MonoBehaviour
             {
                 moveuCamera = false;
             }
-            if ((yOld != y))
+            // A turn on either axis counts, so a move of x alone is not undone here.
+            if ((yOld != y) || moveuCamera)
             {
                 moveuCamera = true;
                 yOld = y;

@@ -58,8 +58,7 @@ public class Carros : MonoBehaviour
 						// car(i+1).
 						if (i < 8) {
 							WPPost singleCar = c[i] as WPPost;
-							WWW externalCarImage = new WWW(singleCar.text);
-							_carArray[i].renderer.material.mainTexture = externalCarImage.texture;
+							StartCoroutine(carregaImagem(_carArray[i], singleCar.text));
 							_carArray[i].renderer.enabled = true;
 						}						
 						
@@ -71,5 +70,13 @@ public class Carros : MonoBehaviour
 			// downward axis (5 gives 5°/s).
 			transform.Rotate(-speed * Vector3.up * Time.deltaTime);
 		}	
+	}
+	
+	// The image is put on the car once its download has finished.
+	System.Collections.IEnumerator carregaImagem(GameObject car, string url)
+	{
+		WWW externalCarImage = new WWW(url);
+		yield return externalCarImage;
+		car.renderer.material.mainTexture = externalCarImage.texture;
 	}
 }

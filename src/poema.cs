@@ -14,7 +14,7 @@ public class Poema : MonoBehaviour {
 		
 		// The renderer follows ativo every frame, so changing ativo takes effect on the next
 		// frame.
-		if(ativo) transform.renderer.active = true;
-		else transform.renderer.active = false;
+		if(ativo) transform.renderer.enabled = true;
+		else transform.renderer.enabled = false;
 	}
 }

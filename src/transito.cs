@@ -48,13 +48,14 @@ public class Transito : MonoBehaviour {
 						// The coroutine waits here for the download to finish before it checks for
 						// an error.
 						yield return textura; 
+						int poemaCounter;
+						// When tipoTransito is 0, the names start at poema1, otherwise at
+						// poema9. For example, i=2 gives poema3 or poema11.
+						if(tipoTransito == 0) poemaCounter = i+1;
+						else poemaCounter = i+9;
+						// A post whose texture fails takes its own poem away.
+						poema = GameObject.Find("poema"+poemaCounter.ToString());
 						if(string.IsNullOrEmpty(textura.error)) {
-							int poemaCounter;
-							// When tipoTransito is 0, the names start at poema1, otherwise at
-							// poema9. For example, i=2 gives poema3 or poema11.
-							if(tipoTransito == 0) poemaCounter = i+1;
-							else poemaCounter = i+9;
-							poema = GameObject.Find("poema"+poemaCounter.ToString());
 							poema.renderer.material.mainTexture = textura.texture;
 							poema.renderer.material.shader = Shader.Find ("Transparent/Cutout/Diffuse");
 						

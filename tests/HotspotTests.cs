@@ -22,6 +22,10 @@ public class HotspotTests
 		Assert.True(player.GetComponent<AudioSource>().mute);
 		Engine.Frames(110);
 		Assert.Contains("playing " + File(3, "audio.ogg"), World.Seen("LuzPraca"));
+
+		World.Reset();
+		World.Play();
+		Assert.DoesNotContain("LightHotspotScript", World.Log.ToString());
 	}
 
 	[Fact]
@@ -39,6 +43,17 @@ public class HotspotTests
 		World.WalkTo(player, Vector3.zero);
 		Engine.Frames(500);
 		Assert.Equal(File(6, "picture.png"), World.Texture("Imagem"));
+
+		World.Reset();
+		World.Post(World.Posts, 7, "praça", "miudeza", "neutro", "2014-01-05", "video.ogg:two.ogg", "picturea.png");
+		player = World.Play();
+		World.WalkTo(player, new Vector3(0, 0, 37));
+		Engine.Frames(2);
+		Assert.Equal(File(7, "picturea.png"), World.Texture("Imagem"));
+		World.WalkTo(player, Vector3.zero);
+		Engine.Frames(510);
+		Assert.Contains("renderer on " + File(7, "video.ogg"), World.Seen("Imagem"));
+		Assert.Contains("playing " + File(7, "video.ogg"), World.Seen("Miudeza"));
 	}
 
 	[Fact]
@@ -58,5 +73,15 @@ public class HotspotTests
 		Assert.Contains("playing " + File(23, "audio.ogg"), World.Seen("MesaRestaurante"));
 		Assert.Equal(File(21, "picturea.png"), World.Texture("Personagem2"));
 		Assert.Equal(new[] { 23 }, World.Ids(World.Memories(player)));
+
+		World.Reset();
+		World.Post(World.Posts, 20, "restaurante", "mesa1-p1", "neutro", "2014-01-05", "picture.png");
+		World.Post(World.Posts, 21, "restaurante", "mesa1-p2", "neutro", "2014-01-05", "picture.png");
+		World.Post(World.Posts, 22, "restaurante", "mesa1-ambiente", "neutro", "2014-01-05", "audio.ogg");
+		player = World.Play();
+		World.WalkTo(player, new Vector3(-2, 0, -37));
+		Engine.Frames(150);
+		Assert.Contains("playing " + File(22, "audio.ogg"), World.Seen("MesaRestaurante"));
+		Assert.Empty(World.Ids(World.Memories(player)));
 	}
 }

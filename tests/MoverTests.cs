@@ -42,6 +42,7 @@ public class MoverTests
 		Engine.Frames(18);
 		// 18 frames × 250 × 0.02 = 90° of yaw: the camera stands 10 units to the target's -x.
 		Assert.Equal(new Vector3(-5, 0, 0), orbit.transform.position);
+		Assert.True(orbit.moveuCamera);
 		Engine.Execute("axis Mouse X 0");
 		Engine.Execute("axis Mouse Y -1");
 		Engine.Frames(60);

@@ -81,10 +81,21 @@ public class PlaceTests
 	{
 		World.Reset();
 		World.Post(World.Posts, 60, "ponte", "transito", "neutro", "2014-01-05", "text.png");
+		World.Post(World.Posts, 61, "ponte", "transito", "neutro", "2014-01-05", "text.png");
+		System.IO.File.Delete(World.Posts + "/61/text.png");
 		World.Enter();
 		Engine.Frames(2);
-		Assert.Equal(File(60, "text.png"), World.Texture("poema1"));
-		Assert.Equal("Transparent/Cutout/Diffuse", World.Get<Renderer>("poema1").material.shader.name);
-		Assert.Equal("poema2", World.Texture("poema2"));
+		// Post 61's text fails to download, so its poem goes and post 60's keeps its text.
+		var poem = World.Seen("poema1") == null ? "poema2" : "poema1";
+		Assert.Null(World.Seen(poem == "poema1" ? "poema2" : "poema1"));
+		Assert.Equal(File(60, "text.png"), World.Texture(poem));
+		Assert.Equal("Transparent/Cutout/Diffuse", World.Get<Renderer>(poem).material.shader.name);
+		Assert.Equal("poema3", World.Texture("poema3"));
+		World.Get<Poema>("poema3").ativo = false;
+		Engine.Frames(1);
+		Assert.Contains("renderer off", World.Seen("poema3"));
+		World.Get<Poema>("poema3").ativo = true;
+		Engine.Frames(1);
+		Assert.Contains("renderer on", World.Seen("poema3"));
 	}
 }
