@@ -211,15 +211,15 @@ public class GerenciadorMemoria : MonoBehaviour
                 ((inventarioScript)inv.GetComponent(typeof(inventarioScript))).colisaoComPlayer = false;
                 ((inventarioScript)inv.GetComponent(typeof(inventarioScript))).vendoTodasMemo = false;
                 ((inventarioScript)inv.GetComponent(typeof(inventarioScript))).vendoUmaMemo = false;
-                outro = true;
+                outro = false;
             }
         }
     }
     
     /// <summary>
     /// Shows loading progress while the inventory fills, for example "Carregando memórias... 3 de
-    /// 8". If nothing is displayed after tempo seconds, the error label shows for one frame and
-    /// _timer restarts.
+    /// 8". If nothing is displayed tempo seconds after loading began, the error label shows for one
+    /// frame and _timer restarts.
     /// </summary>
     public virtual void OnGUI()
     {
@@ -237,6 +237,11 @@ public class GerenciadorMemoria : MonoBehaviour
             {
                 GUI.Label(new Rect((Screen.width / 2 - 85), (5 * Screen.height / 6), 200, 50), (((("Carregando memórias... " + numExib) + " de ") + _memorias.length)));
             }
+        }
+        else
+        {
+            // Until loading begins the wait for the error label does not run.
+            _timer = (int)Time.time;
         }
     }
     

@@ -229,11 +229,12 @@ public class TVScript : MonoBehaviour
 		}
 		else if (pData.memoryAudio != string.Empty) 
 		{
-			_mode = "audio";
-			
 			loader = new WWW(pData.memoryAudio);
 			yield return loader;
 			
+			// Set only once the clip is here: while the mode is "audio", Update takes a silent
+			// source for a clip that has ended and moves on.
+			_mode = "audio";
 			audio.clip = loader.audioClip;
 			renderer.material.mainTexture = audioTexture;
 			_loading = true;
@@ -257,7 +258,6 @@ public class TVScript : MonoBehaviour
 		}
 		else if (pData.audioActive != string.Empty) 
 		{		
-			_mode = "audio";
 			var hasPicture = false;
 			// When a picture exists, it stays on screen behind the audio instead of audioTexture.
 			if(pData.picture != string.Empty) 
@@ -272,6 +272,7 @@ public class TVScript : MonoBehaviour
 			
 			loader = new WWW(pData.audioActive);
 			yield return loader;
+			_mode = "audio";
 			audio.clip = loader.audioClip;
 			
 			if(!hasPicture) 
@@ -297,11 +298,10 @@ public class TVScript : MonoBehaviour
 		}
 		else if (pData.audio != string.Empty) 
 		{
-			_mode = "audio";
-			
 			loader = new WWW(pData.audio);
 			yield return loader;
 
+			_mode = "audio";
 			audio.clip = loader.audioClip;
 			renderer.material.mainTexture = audioTexture;
 			_loading = true;

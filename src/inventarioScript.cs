@@ -291,10 +291,11 @@ public class inventarioScript : MonoBehaviour
 											{
 												MovieTexture movieTexture = elemento.guiTexture.texture as MovieTexture;
 												UnityScript.Lang.UnityRuntimeServices.Update(elementos, (Transform) elemento);
-												// Replays only when neither picture nor sound is
-												// running, then rebinds the movie's sound track to
-												// the AudioSource so both start together.
-												if (!movieTexture.isPlaying && !elemento.audio.isPlaying)
+												// Replays only once the movie is there and neither
+												// picture nor sound is running, then rebinds the
+												// movie's sound track to the AudioSource so both
+												// start together.
+												if (((UnityEngine.Object) movieTexture != (UnityEngine.Object) null) && !movieTexture.isPlaying && !elemento.audio.isPlaying)
 												{
 													movieTexture.Stop();
 													movieTexture.Play();
@@ -312,7 +313,7 @@ public class inventarioScript : MonoBehaviour
 												{
 													// Clicking before the download finishes does
 													// nothing; tocaMemo will start it once ready.
-													if (elemento.audio.clip.isReadyToPlay)
+													if (((UnityEngine.Object) elemento.audio.clip != (UnityEngine.Object) null) && elemento.audio.clip.isReadyToPlay)
 													{
 														elemento.audio.Play();
 														UnityScript.Lang.UnityRuntimeServices.Update(elementos, (Transform) elemento);
@@ -572,7 +573,7 @@ public class inventarioScript : MonoBehaviour
 							// after the sound.
 							WWW loader2 = new WWW(this.pData.memoryIcon);
 							yield return loader2;
-							if (string.IsNullOrEmpty(loader.error))
+							if (string.IsNullOrEmpty(loader2.error))
 							{
 								lugar.guiTexture.texture = (Texture) null;
 								UnityScript.Lang.UnityRuntimeServices.Update(lugares, (Transform) lugar);
@@ -612,7 +613,7 @@ public class inventarioScript : MonoBehaviour
 							UnityScript.Lang.UnityRuntimeServices.Update(lugares, (Transform) lugar);
 							WWW loader2 = new WWW(this.pData.memoryIcon);
 							yield return loader2;
-							if (string.IsNullOrEmpty(loader.error))
+							if (string.IsNullOrEmpty(loader2.error))
 							{
 								lugar.guiTexture.texture = (Texture) null;
 								UnityScript.Lang.UnityRuntimeServices.Update(lugares, (Transform) lugar);
@@ -653,7 +654,7 @@ public class inventarioScript : MonoBehaviour
 							UnityScript.Lang.UnityRuntimeServices.Update(lugares, (Transform) lugar);
 							WWW loader2 = new WWW(this.pData.memoryIcon);
 							yield return loader2;
-							if (string.IsNullOrEmpty(loader.error))
+							if (string.IsNullOrEmpty(loader2.error))
 							{
 								lugar.guiTexture.texture = (Texture) null;
 								UnityScript.Lang.UnityRuntimeServices.Update(lugares, (Transform) lugar);

@@ -37,6 +37,7 @@ public class InventoryTests
 		Assert.DoesNotContain("Carregando", Engine.Show());
 
 		Click(150, 400);
+		Click(400, 300);
 		Engine.Frames(3);
 		Assert.Contains("guitexture (200, 100, 400, 400) " + File(3, "iconm.png") + "; playing " + File(3, "audiom.ogg"), World.Seen("conteudo"));
 		Assert.Null(World.Seen("memo1"));
@@ -51,5 +52,18 @@ public class InventoryTests
 		Click(760, 560);
 		Assert.Null(World.Seen("memo1"));
 		Assert.False(World.Memories(player).vendoMemorias);
+
+		var video = World.NewPost(5);
+		video.memoryVideo = "file://" + World.Media + "/two.ogg";
+		video.memoryIcon = "file://" + World.Media + "/blank.png";
+		World.Memories(player).adicionaMemoria(video);
+		Click(10, 10);
+		Click(10, 10);
+		Engine.Frames(3);
+		Click(410, 400);
+		Click(400, 300);
+		Engine.Frames(2);
+		Assert.Contains("playing file://" + World.Media + "/two.ogg", World.Seen("conteudo"));
+		Assert.DoesNotContain("inventarioScript", World.Log.ToString());
 	}
 }

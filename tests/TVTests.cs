@@ -53,5 +53,13 @@ public class TVTests
 		tv.addMemory(Memory("E"));
 		Next(); Next(); Next(); Next();
 		Assert.Equal(new[] { "B", "C", "A", "E", "D", "B", "E" }, shown);
+
+		WPPost Sound(string name) { var p = World.NewPost(name[0]); p.memoryAudio = "file://" + World.Media + "/" + name; return p; }
+		tv.addMemory(Sound("one.ogg"));
+		tv.addMemory(Sound("two.ogg"));
+		for (int i = 0; i < 200 && !World.Seen("TV").Contains("playing"); i++) Engine.Frames(1);
+		Assert.EndsWith("playing file://" + World.Media + "/two.ogg", World.Seen("TV"));
+		Engine.Frames(110);
+		Assert.EndsWith("playing file://" + World.Media + "/one.ogg", World.Seen("TV"));
 	}
 }
