@@ -64,7 +64,4 @@ public class ConnectionScript : MonoBehaviour
 	public virtual void  setPlayerLight (string p1, int p2, int p3) 
 	{
 	}
-	public virtual void Main () 
-	{
-	}
 }

@@ -14,25 +14,25 @@ public class ContentSplashScript : MonoBehaviour
 	public AboutLayerScript aboutLayer;
 	GUIText _gui;
 	GameObject netManager;
-	bool gotNetMan = new bool();
+	bool gotNetMan;
 	public void Start()
 	{
 		gotNetMan = false;
 		netManager = GameObject.Find("NetworkManager(Clone)");
 		if (netManager != null)
 		{
-			var meuId = (System.Int32)((NetworkManager)netManager.GetComponent(typeof(NetworkManager))).myID;
-			if (((System.Int32)(meuId)) >= 0)
+			var meuId = ((NetworkManager)netManager.GetComponent(typeof(NetworkManager))).myID;
+			if (meuId >= 0)
 			{
 				gotNetMan = true;
 				Debug.Log(meuId);
-				GameObject a = GameObject.Find("" + meuId);
-				mouselook = (MouseLook)a.transform.GetChild(1).GetComponent(typeof(MouseLook));
-				cmouselook = (MouseLook)a.GetComponent(typeof(MouseLook));
-				cmotor = (CharacterMotor)a.GetComponent(typeof(CharacterMotor));
-				inputController = (FPSInputController)a.GetComponent(typeof(FPSInputController));
-				memoria = (GerenciadorMemoria)a.GetComponent(typeof(GerenciadorMemoria));
-				ccontroller = (CharacterController)a.GetComponent(typeof(CharacterController));
+				GameObject player = GameObject.Find("" + meuId);
+				mouselook = (MouseLook)player.transform.GetChild(1).GetComponent(typeof(MouseLook));
+				cmouselook = (MouseLook)player.GetComponent(typeof(MouseLook));
+				cmotor = (CharacterMotor)player.GetComponent(typeof(CharacterMotor));
+				inputController = (FPSInputController)player.GetComponent(typeof(FPSInputController));
+				memoria = (GerenciadorMemoria)player.GetComponent(typeof(GerenciadorMemoria));
+				ccontroller = (CharacterController)player.GetComponent(typeof(CharacterController));
 				startScreen.SetActive(true);
 				forgotten.SetActive(false);
 				mouselook.enabled = false;

@@ -51,12 +51,12 @@ public class NetworkManager : MonoBehaviour
 		if (Network.isServer)
 		{
 			playerCount = 1;
-			myID = (System.Int32)UnityBuiltins.parseInt(Network.player.ToString());
+			myID = UnityBuiltins.parseInt(Network.player.ToString());
 			pIDs.Add(myID);
 			pID[myID] = Network.player;
 			pParado[myID] = false;
 			pTransferindo[myID] = false;
-			players[myID] = (GameObject)(Network.Instantiate(personagemPrefab, spawnPoint.position, Quaternion.Euler(0, 90, 0), 0) as GameObject);
+			players[myID] = Network.Instantiate(personagemPrefab, spawnPoint.position, Quaternion.Euler(0, 90, 0), 0) as GameObject;
 			players[myID].transform.GetChild(1).gameObject.SetActive(true);
 			networkView.RPC("spawned", RPCMode.AllBuffered, myID, players[myID].name, Network.player);
 		}
@@ -133,8 +133,7 @@ public class NetworkManager : MonoBehaviour
 	}
 	public void OnPlayerDisconnected(NetworkPlayer player)
 	{
-		var id = new int();
-		id = (System.Int32)UnityBuiltins.parseInt(player.ToString());
+		int id = UnityBuiltins.parseInt(player.ToString());
 		if (!indiceValido(id)) return;
 		UnityEngine.Object.Destroy(players[id]);
 		if (pIDs.Remove(id)) playerCount--;
@@ -150,12 +149,12 @@ public class NetworkManager : MonoBehaviour
 	public void OnPlayerConnected(NetworkPlayer player)
 	{
 		Debug.Log("player connected");
-		newPlayerId = (System.Int32)UnityBuiltins.parseInt(player.ToString());
+		newPlayerId = UnityBuiltins.parseInt(player.ToString());
 		if (playerCount < 32 && indiceValido(newPlayerId))
 		{
 			pIDs.Add(newPlayerId);
 			playerCount++;
-			players[newPlayerId] = (GameObject)(Network.Instantiate(personagemPrefab, spawnPoint.position, Quaternion.Euler(0, 90, 0), 0) as GameObject);
+			players[newPlayerId] = Network.Instantiate(personagemPrefab, spawnPoint.position, Quaternion.Euler(0, 90, 0), 0) as GameObject;
 			pID[newPlayerId] = player;
 			pParado[newPlayerId] = false;
 			pTransferindo[newPlayerId] = false;
@@ -229,7 +228,7 @@ public class NetworkManager : MonoBehaviour
 	}
 	public void transfereMemorias(int fromID, int toID)
 	{
-		Debug.Log((System.String)((System.String)((System.String)((System.String)"from: " + fromID) + " to: ") + toID));
+		Debug.Log("from: " + fromID + " to: " + toID);
 		if (toID != myID) networkView.RPC("limpaMemosAlheias", pID[toID]); else limpaMemosAlheias();
 		if (fromID != myID) networkView.RPC("transferMemos", pID[fromID], toID); else transferMemos(toID);
 	}
@@ -253,7 +252,6 @@ public class NetworkManager : MonoBehaviour
 		WPPost post = null;
 		if (Network.isServer)
 		{
-			i = 0;
 			while (i < g.getMemoLength())
 			{
 				post = g.getMemo(i) as WPPost;
@@ -264,7 +262,6 @@ public class NetworkManager : MonoBehaviour
 		}
 		else
 		{
-			i = 0;
 			while (i < g.getMemoLength())
 			{
 				post = g.getMemo(i) as WPPost;
@@ -282,7 +279,6 @@ public class NetworkManager : MonoBehaviour
 	public void OnDrawGizmos()
 	{
 		var i = 0;
-		i = 0;
 		while (i < playerCount)
 		{
 			Gizmos.DrawWireSphere(players[i].transform.position, 5);

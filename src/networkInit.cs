@@ -13,10 +13,10 @@ public class networkInit : MonoBehaviour
 	{
 		DontDestroyOnLoad(this.gameObject);
 		string textodir = "server.txt";
-		System.IO.StreamReader sr = new System.IO.StreamReader((System.String)((System.String)(Application.dataPath + "/") + textodir));
+		System.IO.StreamReader sr = new System.IO.StreamReader(Application.dataPath + "/" + textodir);
 		string conteudo = sr.ReadToEnd();
 		sr.Close();
-		MasterServer.port = (System.Int32)23466;
+		MasterServer.port = 23466;
 		MasterServer.ipAddress = conteudo;
 	}
 	public void Start()
@@ -68,14 +68,14 @@ public class networkInit : MonoBehaviour
 		{
 			Instantiate(netManager, Vector3.zero, Quaternion.identity);
 			Network.isMessageQueueRunning = true;
-			Network.SetSendingEnabled((System.Int32)0, true);
+			Network.SetSendingEnabled(0, true);
 			Destroy(this.gameObject);
 		}
 	}
 	public void OnConnectedToServer()
 	{
 		Debug.Log("connected");
-		Network.SetSendingEnabled((System.Int32)0, false);
+		Network.SetSendingEnabled(0, false);
 		Network.isMessageQueueRunning = false;
 		Application.LoadLevel(1);
 	}
