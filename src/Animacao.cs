@@ -10,8 +10,7 @@ public class Animacao : MonoBehaviour {//Faz a animaçao da textura de acordo co
     }
 	
 	public void Update () {
-		float y = bgSpeed;
-    	offset.x = offset.x + y * Time.deltaTime;
+    	offset.x = offset.x + bgSpeed * Time.deltaTime;
     	// Wraps the offset back to 0 past ±1. For a repeating texture an offset of 1 looks the
     	// same as 0.
     	if (offset.x > 1)

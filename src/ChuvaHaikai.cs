@@ -58,8 +58,7 @@ public class ChuvaHaikai : UnityEngine.MonoBehaviour
 		int px = (int)(transform.position.x + (UnityEngine.Random.value * (renderer.bounds.size.x - 2) - (renderer.bounds.size.x - 2) / 2));
 		int py = (int)(transform.position.y + 100);
 		int pz = (int)(transform.position.z + (UnityEngine.Random.value * (renderer.bounds.size.z - 2) - (renderer.bounds.size.z - 2) / 2));
-		UnityEngine.Quaternion rot = new UnityEngine.Quaternion();
-		rot = UnityEngine.Quaternion.Euler(0, 45, 0);
+		UnityEngine.Quaternion rot = UnityEngine.Quaternion.Euler(0, 45, 0);
 		UnityEngine.GameObject gota = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gotaChuva, new UnityEngine.Vector3(px, py, pz), rot);
 		// Rounding a random value makes the first and last posts half as likely as the others;
 		// with one post the index is 0.

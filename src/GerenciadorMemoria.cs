@@ -135,7 +135,7 @@ public class GerenciadorMemoria : MonoBehaviour
         // Shift drops the oldest post once the collection passes maximoMemorias.
         if (_memorias.length > maximoMemorias)
         {
-            object remove = _memorias.Shift();
+            _memorias.Shift();
         }
     }
     

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 [Serializable]
 public class LightHotspotScript : UnityEngine.MonoBehaviour
 {
@@ -46,10 +45,10 @@ public class LightHotspotScript : UnityEngine.MonoBehaviour
 			if (WPConnect.ready)
 			{
 				_ready = true;
-				UnityScript.Lang.Array _h = WPConnect.getPosts(ponto, hotspot);
-				if (_h.length > 0)
+				UnityScript.Lang.Array localPosts = WPConnect.getPosts(ponto, hotspot);
+				if (localPosts.length > 0)
 				{
-					_data = (_h[0]) as WPPost;
+					_data = (localPosts[0]) as WPPost;
 					haloWhite.enabled = true;
 					carregaDescanso();
 				}
@@ -166,8 +165,7 @@ public class LightHotspotScript : UnityEngine.MonoBehaviour
 			}
 			else
 			{
-				UnityEngine.WWW wtmp = null;
-				wtmp = new UnityEngine.WWW(_data.audioActive);
+				UnityEngine.WWW wtmp = new UnityEngine.WWW(_data.audioActive);
 				_activeContent = wtmp.audioClip;
 				audio.clip = wtmp.audioClip;
 			}
@@ -190,8 +188,7 @@ public class LightHotspotScript : UnityEngine.MonoBehaviour
 			}
 			else
 			{
-				UnityEngine.WWW wtmp = null;
-				wtmp = new UnityEngine.WWW(_data.audio);
+				UnityEngine.WWW wtmp = new UnityEngine.WWW(_data.audio);
 				_idleContent = wtmp.audioClip;
 				audio.clip = wtmp.audioClip;
 			}

@@ -223,7 +223,7 @@ public class Prisao : MonoBehaviour
 		}
 		if (_audioData[0] != null)
 		{
-			WPPost post = (_audioData[0] as WPPost);
+			WPPost post = _audioData[0];
 			// An empty audio field leaves that slot in the "none" state, so Update never touches
 			// it.
 			if (post.audio != string.Empty)
@@ -237,7 +237,7 @@ public class Prisao : MonoBehaviour
 		}
 		if (_audioData[1] != null)
 		{
-			WPPost post = (_audioData[1] as WPPost);
+			WPPost post = _audioData[1];
 			if (post.audio != string.Empty)
 			{
 				WWW www = new WWW(post.audio);
@@ -250,7 +250,7 @@ public class Prisao : MonoBehaviour
 		}
 		if (_audioData[2] != null)
 		{
-			WPPost post = (_audioData[2] as WPPost);
+			WPPost post = _audioData[2];
 			if (post.audio != string.Empty)
 			{
 				WWW www = new WWW(post.audio);
@@ -261,7 +261,7 @@ public class Prisao : MonoBehaviour
 		}
 		if (_audioData[3] != null)
 		{
-			WPPost post = (_audioData[3] as WPPost);
+			WPPost post = _audioData[3];
 			if (post.audio != string.Empty)
 			{
 				WWW www = new WWW(post.audio);

@@ -190,7 +190,7 @@ public class TVScript : MonoBehaviour
 		if (_current >= _total)
 			_current = 0;
 		
-		WPPost pData = _data[_current] as WPPost;
+		WPPost pData = _data[_current];
 		
 		if (_mode == "video") 
 		{
@@ -325,16 +325,12 @@ public class TVScript : MonoBehaviour
 				var inventarioRef = GameObject.Find("Inventario");
 				player.GetComponent<GerenciadorMemoria>().vendoMemorias = true;
 				inventarioRef.GetComponent<inventarioScript>().displayAberto = true;	
-				var teste = new UnityScript.Lang.Array();
-				teste = player.GetComponent<GerenciadorMemoria>().enviaMemos();
-				inventarioRef.GetComponent<inventarioScript>().mandaMemos(teste);
+				var memorias = player.GetComponent<GerenciadorMemoria>().enviaMemos();
+				inventarioRef.GetComponent<inventarioScript>().mandaMemos(memorias);
 				inventarioRef.GetComponent<inventarioScript>().precisaAtualizar = true;
 				inventarioRef.GetComponent<inventarioScript>().interacaoComMemo = true;
 				podeColidir = false;	
 			}
 		}
-	}
-	public virtual void Main () 
-	{
 	}
 }

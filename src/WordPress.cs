@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 using System;
 using System.Collections.Generic;
 using System.Collections;
@@ -24,9 +23,7 @@ public class WordPress : MonoBehaviour {
 	{
 		_wpfolder = ((UnityEngine.Application.dataPath) + "/wordpress/");
 		UnityEngine.MonoBehaviour.print("wordpress posts folder: " + _wpfolder);
-		UnityScript.Lang.Array places = (UnityScript.Lang.Array)(placeList.Split(new char[] {
-			','
-		}));
+		UnityScript.Lang.Array places = placeList.Split(',');
 		int j = 0;
 		// A list with no comma yields one entry, which is registered as the only place.
 		if (places.length > 0)
@@ -38,23 +35,15 @@ public class WordPress : MonoBehaviour {
 		}
 		System.IO.DirectoryInfo dir = new System.IO.DirectoryInfo(_wpfolder + "posts/");
 		System.IO.DirectoryInfo[] info = dir.GetDirectories();
-		System.IO.DirectoryInfo[] tempArray = info;
-		System.IO.DirectoryInfo i = null;
-		UnityScript.Lang.Array ss = null;
-		int index = 0;
-		System.IO.DirectoryInfo[] array = tempArray;
-		int count = ((System.Array)array).Length;
-		while (index < count)
+		foreach (System.IO.DirectoryInfo i in info)
 		{
-			i = array[index];
 			// The last path segment is the folder name, which later serves as the post id in the
 			// request query strings.
-			ss = (UnityScript.Lang.Array)(System.Array)(i.ToString().Split(new char[] {System.IO.Path.DirectorySeparatorChar}));
+			UnityScript.Lang.Array ss = i.ToString().Split(System.IO.Path.DirectorySeparatorChar);
 			if (ss.length > 0)
 			{
-				_localSaved.Push((object)ss[ss.length - 1]);
+				_localSaved.Push(ss[ss.length - 1]);
 			}
-			index = index + 1;
 		}
 	}
 
@@ -139,7 +128,7 @@ public class WordPress : MonoBehaviour {
 					{
 						clone.memoryIcon = ("file://" + basePath + "iconm.png");
 					}
-					p.Push((object)clone);
+					p.Push(clone);
 					// The clone, not the stored post, becomes what id lookups return from here on.
 					_allPosts[("p" + clone.id)] = clone;
 				}
@@ -205,7 +194,7 @@ public class WordPress : MonoBehaviour {
 			}
 			if (id < 0)
 			{
-				pp.Push((object)data);
+				pp.Push(data);
 			}
 			else
 			{
@@ -243,9 +232,7 @@ public class WordPress : MonoBehaviour {
 	/// </summary>
 	public virtual UnityScript.Lang.Array postsFromList( string list )
 	{
-		UnityScript.Lang.Array p = (UnityScript.Lang.Array)(list.Split(new char[] {
-			','
-		}));
+		UnityScript.Lang.Array p = list.Split(',');
 		UnityScript.Lang.Array postsp = new UnityScript.Lang.Array();
 		int i = 0;
 		for (i = 0; i < p.length; i += 1)
@@ -267,9 +254,5 @@ public class WordPress : MonoBehaviour {
 			post = _allPosts["p" + id] as WPPost;
 		}
 		return post;
-	}
-
-	public virtual void Main()
-	{
 	}
 }

@@ -18,8 +18,7 @@ public class anima : MonoBehaviour
 	
 	public virtual void  Update () 
 	{
-		float speed= bgSpeed;
-		offset.x += speed *  Time.deltaTime;
+		offset.x += bgSpeed *  Time.deltaTime;
 		
 		// At the default 0.001, the offset passes 1 after 1000 s and snaps back to 0.
 		if(offset.x>1)offset.x=0;
@@ -32,7 +31,4 @@ public class anima : MonoBehaviour
 	{
 		renderer.material.SetTextureOffset ("_MainTex",offset);
 	}
-	public virtual void Main () 
-	{
-	}	
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 using System;
 
 [Serializable]
@@ -16,7 +15,7 @@ public class habilitaVoo : MonoBehaviour {
 
 	public virtual void Update()
 	{
-		if (GameObject.FindWithTag("Player") as UnityEngine.Object != null)
+		if (GameObject.FindWithTag("Player") != null)
 		{
 			_dist = Vector3.Distance(this.transform.position, GameObject.FindWithTag("Player").transform.position);
 			// The timer is reset every frame the player stays in range, so maxTime counts from the
@@ -44,9 +43,5 @@ public class habilitaVoo : MonoBehaviour {
 				(GameObject.FindWithTag("Player").GetComponent(typeof(playerMov)) as playerMov).enabled = false;
 			}
 		}
-	}
-
-	public virtual void Main()
-	{
 	}
 }

@@ -31,8 +31,7 @@ public class playerAparencia : MonoBehaviour {
 	
 	// Update is called once per frame
 	public void Update () {
-		var cond = true;
-		if(hasChange == cond)
+		if(hasChange)
 		{
 			aplicaHaloeLuz();
 			// With no intensity index, the colour index is cleared, so later applies keep the
