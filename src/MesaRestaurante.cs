@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using System.Collections;
 [Serializable]
 public class MesaRestaurante : UnityEngine.MonoBehaviour
@@ -62,7 +61,7 @@ public class MesaRestaurante : UnityEngine.MonoBehaviour
 					_p2Data = (_p2[0]) as WPPost;
 				}
 				_audioAmbiente = WPConnect.getPosts("restaurante", "mesa" + mesaID + "-ambiente");
-				int i = default(int);
+				int i;
 				if (_audioAmbiente.length > 0)
 				{
 					i = 0;
@@ -191,7 +190,7 @@ public class MesaRestaurante : UnityEngine.MonoBehaviour
 			_carregandoAudio = true;
 			// Interrupts the ambient clip by replacing audio.clip; Update starts the new one when
 			// it is ready.
-			if (RuntimeServices.ToBool(_disparoCarregados[_ativoAtual]))
+			if ((bool)_disparoCarregados[_ativoAtual])
 			{
 				audio.clip = _disparoClips[_ativoAtual] as UnityEngine.AudioClip;
 			}
@@ -242,7 +241,7 @@ public class MesaRestaurante : UnityEngine.MonoBehaviour
 			}
 			// Both branches leave _carregandoAudio true so Update starts playback once the clip is
 			// ready.
-			if (RuntimeServices.ToBool(_audiosCarregados[_ambienteAtual]))
+			if ((bool)_audiosCarregados[_ambienteAtual])
 			{
 				audio.clip = _audioClips[_ambienteAtual] as UnityEngine.AudioClip;
 				_carregandoAudio = true;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -54,22 +53,22 @@ public class URLLoader
 	{
 		// Empty while the request is pending and also when it failed, so a failed reply is
 		// classified as "void".
-		get { return ((RuntimeServices.EqualityOperator(_httpResponse, null)) ? (string.Empty) : ((((RuntimeServices.EqualityOperator(_httpResponse.isDone, false)) ? (string.Empty) : ((((string.IsNullOrEmpty(_httpResponse.error)) ? (_httpResponse.text) : (string.Empty) ))) )))); }
+		get { return _httpResponse == null || !_httpResponse.isDone ? string.Empty : string.IsNullOrEmpty(_httpResponse.error) ? _httpResponse.text : string.Empty; }
 	}
 	
 	public virtual bool ready
 	{
-		get { return ((RuntimeServices.EqualityOperator(_httpResponse, null)) ? (false) : (_httpResponse.isDone)); }
+		get { return _httpResponse != null && _httpResponse.isDone; }
 	}
 	
 	public virtual XMLNode xml
 	{
-		get { return ((RuntimeServices.EqualityOperator(ready, false)) ? (null) : (((RuntimeServices.EqualityOperator(_format, "xml")) ? (_xml) : (null) ))); }
+		get { return ready && _format == "xml" ? _xml : null; }
 	}
 	
 	public virtual string getValue(string key)
 	{
-		return ((RuntimeServices.EqualityOperator(_format, "values")) ? ((_values[key] as string)) : (null));
+		return _format == "values" ? _values[key] as string : null;
 	}
 	
 	public virtual void  dispose() 
@@ -90,7 +89,7 @@ public class URLLoader
 	
 	public virtual void  load() 
 	{
-		if (!RuntimeServices.EqualityOperator(_httpResponse, null))
+		if (_httpResponse != null)
 			_httpResponse = null;
 
 		// Replaces any request still in flight, and that request's reply is never reported.
@@ -100,7 +99,7 @@ public class URLLoader
 	
 	public virtual void  loadPOST(Hashtable requestData) 
 	{		
-		if (!RuntimeServices.EqualityOperator(_httpResponse, null))
+		if (_httpResponse != null)
 			_httpResponse = null;
 
 		var requestForm = new WWWForm();
@@ -113,12 +112,12 @@ public class URLLoader
 	
 	public virtual void  loadGET(Hashtable requestData) 
 	{	
-		if (!RuntimeServices.EqualityOperator(_httpResponse, null))
+		if (_httpResponse != null)
 			_httpResponse = null;
 		
 		var requests = new UnityScript.Lang.Array();
 		foreach(DictionaryEntry i in requestData) 
-			requests.push(RuntimeServices.InvokeBinaryOperator("op_Addition", i.Key, "=") + WWW.EscapeURL(i.Value as string));
+			requests.push(i.Key + "=" + WWW.EscapeURL(i.Value as string));
 		
 		_httpResponse = new WWW(url + "?" + requests.join("&"));
 		_waiting = true;

@@ -12,24 +12,6 @@ namespace Boo.Lang
 	public class Hash : Hashtable { }
 }
 
-namespace Boo.Lang.Runtime
-{
-	public static class RuntimeServices
-	{
-		public static bool EqualityOperator(object lhs, object rhs) =>
-			lhs is UnityEngine.Object || rhs is UnityEngine.Object ? (lhs as UnityEngine.Object) == (rhs as UnityEngine.Object) : Equals(lhs, rhs);
-
-		public static object InvokeBinaryOperator(string operatorName, object lhs, object rhs) =>
-			operatorName == "op_Addition" ? (object)(Convert.ToString(lhs) + Convert.ToString(rhs)) : throw new NotSupportedException(operatorName);
-
-		public static string op_Addition(string lhs, object rhs) => lhs + rhs;
-
-		public static object Coerce(object value, Type toType) => value == null || toType.IsInstanceOfType(value) ? value : Convert.ChangeType(value, toType);
-
-		public static bool ToBool(object value) => value switch { null => false, bool b => b, string s => s.Length > 0, _ => Convert.ToDouble(value) != 0 };
-	}
-}
-
 namespace UnityScript.Lang
 {
 	/// <summary>UnityScript's growable array; setting a slot past the end grows it.</summary>
@@ -59,13 +41,6 @@ namespace UnityScript.Lang
 		}
 		public string Join(string separator) => string.Join(separator, this.Cast<object>());
 		public string join(string separator) => Join(separator);
-	}
-
-	public static class UnityRuntimeServices
-	{
-		public static IEnumerator GetEnumerator(object obj) => ((IEnumerable)obj).GetEnumerator();
-		/// <summary>Writes a changed value-type element back; the enumerated Transforms are references.</summary>
-		public static void Update(IEnumerator e, object newValue) { }
 	}
 
 	public static class UnityBuiltins
