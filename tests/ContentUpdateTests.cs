@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 1: the content update at start, from the content server stand-in.</summary>
+/// <summary>The content update at start, from the content server stand-in.</summary>
 public class ContentUpdateTests
 {
 	static string Update(string url)

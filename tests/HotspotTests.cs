@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 8, 9 and 11: the light hotspot, the miudeza hotspot, the restaurant table.</summary>
+/// <summary>The light hotspot, the miudeza hotspot, the restaurant table.</summary>
 public class HotspotTests
 {
 	static string File(int id, string name) => "file://" + World.Posts + "/" + id + "/" + name;

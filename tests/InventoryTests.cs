@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 7: the inventory of memories.</summary>
+/// <summary>The inventory of memories.</summary>
 public class InventoryTests
 {
 	static string File(int id, string name) => "file://" + World.Posts + "/" + id + "/" + name;

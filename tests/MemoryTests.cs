@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 6: collecting memories and the player's light; the rules of adicionaMemoria.</summary>
+/// <summary>Collecting memories and the player's light; the rules of adicionaMemoria.</summary>
 public class MemoryTests
 {
 	static playerAparencia Look(GameObject player) => player.GetComponent<playerAparencia>();

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 19 to 21: cameras, simple movers, scrolling textures, each in a small scene.</summary>
+/// <summary>Cameras, simple movers, scrolling textures, each in a small scene.</summary>
 public class MoverTests
 {
 	static T Scene<T>(string name, System.Action<T> set = null) where T : Component

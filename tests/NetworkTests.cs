@@ -7,7 +7,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 2 and 18: the network start, and two players in two host processes.</summary>
+/// <summary>The network start, and two players in two host processes.</summary>
 public class NetworkTests
 {
 	/// <summary>A program from the test's folder, fed commands on standard input.</summary>

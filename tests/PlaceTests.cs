@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 12 to 15: the prison, the haiku rain, the cars, the poems in traffic.</summary>
+/// <summary>The prison, the haiku rain, the cars, the poems in traffic.</summary>
 public class PlaceTests
 {
 	static string File(int id, string name) => "file://" + World.Posts + "/" + id + "/" + name;

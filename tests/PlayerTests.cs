@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 4, 5 and 16: walking and looking, the about menu, flight.</summary>
+/// <summary>Walking and looking, the about menu, flight.</summary>
 public class PlayerTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 10: the TV shows the memories the player collects, the newest next.</summary>
+/// <summary>The TV shows the memories the player collects, the newest next.</summary>
 public class TVTests
 {
 	[Fact]

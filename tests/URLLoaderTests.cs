@@ -2,7 +2,7 @@ using System.Collections;
 using System.IO;
 using Xunit;
 
-/// <summary>Job 22: URL loading and the reply kinds.</summary>
+/// <summary>URL loading and the reply kinds.</summary>
 public class URLLoaderTests
 {
 	static string File(string name, string content)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 17: stepping into the water.</summary>
+/// <summary>Stepping into the water.</summary>
 public class WaterTests
 {
 	[Fact]

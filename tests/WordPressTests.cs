@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 3: the world's content from the bundled posts, then the start screen.</summary>
+/// <summary>The world's content from the bundled posts, then the start screen.</summary>
 public class WordPressTests
 {
 	static WordPress Load(params int[] ids)
