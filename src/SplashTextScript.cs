@@ -133,37 +133,37 @@ public class SplashTextScript : MonoBehaviour
 					// example, ".../wordpress/posts/42" gives "42".
 					string dirname = pdirs[i].ToString().Split(Path.DirectorySeparatorChar)[pdirs[i].ToString().Split(Path.DirectorySeparatorChar).Length-1]; 
 
-					Directory.CreateDirectory(_wpfolder+"posts/"+dirname.ToString()+"/");
+					Directory.CreateDirectory(_wpfolder+"posts/"+dirname+"/");
 			
-					copyToCache(dirname.ToString(),"id.dat");
-					copyToCache(dirname.ToString(),"date.dat");
-					copyToCache(dirname.ToString(),"place.dat");
-					copyToCache(dirname.ToString(),"state.dat");
- 		   copyToCache(dirname.ToString(),"hotspot.dat");
-					copyToCache(dirname.ToString(),"audio.dat");
-					copyToCache(dirname.ToString(),"video.dat");
-					copyToCache(dirname.ToString(),"picture.dat");
- 		   copyToCache(dirname.ToString(),"audioa.dat");
-					copyToCache(dirname.ToString(),"videoa.dat");
-					copyToCache(dirname.ToString(),"picturea.dat");
- 		   copyToCache(dirname.ToString(),"audiom.dat");
-					copyToCache(dirname.ToString(),"videom.dat");
-					copyToCache(dirname.ToString(),"picturem.dat");
-					copyToCache(dirname.ToString(),"iconm.dat");
-					copyToCache(dirname.ToString(),"textm.dat");
-					copyToCache(dirname.ToString(),"atime.dat");
+					copyToCache(dirname,"id.dat");
+					copyToCache(dirname,"date.dat");
+					copyToCache(dirname,"place.dat");
+					copyToCache(dirname,"state.dat");
+ 		   copyToCache(dirname,"hotspot.dat");
+					copyToCache(dirname,"audio.dat");
+					copyToCache(dirname,"video.dat");
+					copyToCache(dirname,"picture.dat");
+ 		   copyToCache(dirname,"audioa.dat");
+					copyToCache(dirname,"videoa.dat");
+					copyToCache(dirname,"picturea.dat");
+ 		   copyToCache(dirname,"audiom.dat");
+					copyToCache(dirname,"videom.dat");
+					copyToCache(dirname,"picturem.dat");
+					copyToCache(dirname,"iconm.dat");
+					copyToCache(dirname,"textm.dat");
+					copyToCache(dirname,"atime.dat");
 					
-					copyToCache(dirname.ToString(),"audio.ogg");
-					copyToCache(dirname.ToString(),"audioa.ogg");
-					copyToCache(dirname.ToString(),"audiom.ogg");
-					copyToCache(dirname.ToString(),"video.ogg");
-					copyToCache(dirname.ToString(),"videoa.ogg");
- 		   copyToCache(dirname.ToString(),"videom.ogg");
-					copyToCache(dirname.ToString(),"picture.png");
-					copyToCache(dirname.ToString(),"picturea.png");
-					copyToCache(dirname.ToString(),"picturem.png");
-					copyToCache(dirname.ToString(),"iconm.png");
-					copyToCache(dirname.ToString(),"text.png");
+					copyToCache(dirname,"audio.ogg");
+					copyToCache(dirname,"audioa.ogg");
+					copyToCache(dirname,"audiom.ogg");
+					copyToCache(dirname,"video.ogg");
+					copyToCache(dirname,"videoa.ogg");
+ 		   copyToCache(dirname,"videom.ogg");
+					copyToCache(dirname,"picture.png");
+					copyToCache(dirname,"picturea.png");
+					copyToCache(dirname,"picturem.png");
+					copyToCache(dirname,"iconm.png");
+					copyToCache(dirname,"text.png");
 			}
 		}
 
@@ -228,7 +228,7 @@ public class SplashTextScript : MonoBehaviour
   if(places.Length > 0)
   {
 			for(int j=0;j<places.Length;j++)
-				_places[places[j].ToString().Trim()] = new Array();
+				_places[places[j].Trim()] = new Array();
 		}
 
 		_loader = new URLLoader(url,onLoaderReturn);
@@ -298,7 +298,7 @@ public class SplashTextScript : MonoBehaviour
 
 				for(int i=0;i<pid.Length;i++)
 				{
-     int pInt = int.Parse(pid[i].ToString());
+     int pInt = int.Parse(pid[i]);
      string pDateStr = pdate[i];
      string pFile = url+"textpicture/?post="+pid[i];
      string pPlaceStr = pplace[i];
@@ -316,7 +316,7 @@ public class SplashTextScript : MonoBehaviour
 					string pAudioTmText = paudiom[i];
 					string pVideoTmText = pvideom[i];
 
-     WPPost wpData = new WPPost(pInt,pDateStr,pFile,pPlaceStr,pHotspotStr,pStateStr,ppictStr,ppictaStr,paudioStr,paudioaStr,pvideoStr,pvideoaStr,pFileText,pTextmText,pPictureTmText,pAudioTmText,pVideoTmText,int.Parse(ptimem[i].ToString()));
+     WPPost wpData = new WPPost(pInt,pDateStr,pFile,pPlaceStr,pHotspotStr,pStateStr,ppictStr,ppictaStr,paudioStr,paudioaStr,pvideoStr,pvideoaStr,pFileText,pTextmText,pPictureTmText,pAudioTmText,pVideoTmText,int.Parse(ptimem[i]));
 					addPlace(wpData.place,wpData,true);
 
 					string pfolder = _wpfolder + "posts/" + pid[i] + "/";
@@ -712,7 +712,7 @@ public class SplashTextScript : MonoBehaviour
 				// This marks the post as up to date. It is written last, and only when every fetch
 				// succeeded, so a partial or failed download never records the new date.
 				if(downloadOK)
-					saveTXTFile("date.dat",pFolder,postInfo[1].ToString());
+					saveTXTFile("date.dat",pFolder,postInfo[1]);
 			}
 
 			// The entry is removed whether or not any download succeeded, so a failed fetch is not
