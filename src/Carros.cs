@@ -56,7 +56,7 @@ public class Carros : MonoBehaviour
 					for (int i = 0; i < c.length; i++) {
 						// Only the first eight posts are used, one per object; post i goes to
 						// car(i+1).
-						if (i < 8) {
+						if (i < _carArray.Length) {
 							WPPost singleCar = c[i] as WPPost;
 							StartCoroutine(carregaImagem(_carArray[i], singleCar.text));
 							_carArray[i].renderer.enabled = true;

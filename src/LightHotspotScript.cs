@@ -58,7 +58,7 @@ public class LightHotspotScript : UnityEngine.MonoBehaviour
 		{
 			// Refreshes the public id from the loaded post; stays at its inspector value when no
 			// post matched.
-			if (!Object.ReferenceEquals(_data, null))
+			if (_data != null)
 			{
 				id = _data.id;
 			}
@@ -74,7 +74,7 @@ public class LightHotspotScript : UnityEngine.MonoBehaviour
 					_loading = false;
 				}
 				// Without a matching post there is no trail entry and nothing to trigger.
-				if (connection.thePlayer != null && !Object.ReferenceEquals(_data, null))
+				if (connection.thePlayer != null && _data != null)
 				{
 					_dist = UnityEngine.Vector3.Distance(transform.position, connection.thePlayer.transform.position);
 					// Inside distanciaTrilha the player's hashTrilhas entry for this post is set
@@ -147,7 +147,7 @@ public class LightHotspotScript : UnityEngine.MonoBehaviour
 	public virtual void dispara()
 	{
 		// Hotspots with no active audio never trigger.
-		if (!Object.ReferenceEquals(_data, null) && _data.audioActive != String.Empty)
+		if (_data != null && _data.audioActive != String.Empty)
 		{
 			_actTime = UnityEngine.Time.time;
 			_tooClose = true;
@@ -165,9 +165,9 @@ public class LightHotspotScript : UnityEngine.MonoBehaviour
 			}
 			else
 			{
-				UnityEngine.WWW wtmp = new UnityEngine.WWW(_data.audioActive);
-				_activeContent = wtmp.audioClip;
-				audio.clip = wtmp.audioClip;
+				UnityEngine.WWW loader = new UnityEngine.WWW(_data.audioActive);
+				_activeContent = loader.audioClip;
+				audio.clip = loader.audioClip;
 			}
 			((GerenciadorMemoria)connection.thePlayer.GetComponent(typeof(GerenciadorMemoria))).adicionaMemoria(_data);
 		}
@@ -188,9 +188,9 @@ public class LightHotspotScript : UnityEngine.MonoBehaviour
 			}
 			else
 			{
-				UnityEngine.WWW wtmp = new UnityEngine.WWW(_data.audio);
-				_idleContent = wtmp.audioClip;
-				audio.clip = wtmp.audioClip;
+				UnityEngine.WWW loader = new UnityEngine.WWW(_data.audio);
+				_idleContent = loader.audioClip;
+				audio.clip = loader.audioClip;
 			}
 		}
 		if (_data.state == "encontro")

@@ -212,7 +212,7 @@ public class Prisao : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator loadData()
 	{
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < _audioData.Length; i++)
 		{
 			// A tag with no posts leaves a null entry, and the matching clip is never requested.
 			Array data = WPConn.getPosts(place, @"audio" + (i + 1));
